@@ -210,11 +210,11 @@ namespace ExportMetadata.Properties
 			}
 		}
 		
-		internal static string Filename
+		internal static string FileName
 		{
 			get
 			{
-				return ResourceManager.GetString("Filename", resourceCulture);
+				return ResourceManager.GetString("FileName", resourceCulture);
 			}
 		}
 		
