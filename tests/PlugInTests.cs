@@ -33,9 +33,9 @@ namespace ExportMetadata.Tests
          File.Delete(outputPath);
       }
 
-      private void configure(string shippedText, string newText)
+      private void configure(string oldText, string newText)
       {
-         File.WriteAllText(configPath, shippedConfig.Replace(shippedText, newText));
+         File.WriteAllText(configPath, File.ReadAllText(configPath).Replace(oldText, newText));
       }
 
       // Runs action on this thread, noting the text of each modal box that it opens and closing the box with the next
@@ -124,9 +124,10 @@ namespace ExportMetadata.Tests
       }
 
       [Fact]
-      public void ExportAppendsTheDateAndTimeToTheFileName()
+      public void ExportAppendsTheDateAndTimeToTheDefaultFileName()
       {
          configure("<AppendDateAndTime>false", "<AppendDateAndTime>true");
+         configure("<FileName>ExportMetadata.txt", "<FileName>");
          using (MainForm host = startHost())
             export(host, 0, 2);
 
@@ -173,7 +174,7 @@ namespace ExportMetadata.Tests
          Assert.Equal(expectedExport(outputPath), File.ReadAllText(copyPath));
          File.Delete(copyPath);
 
-         configure("<PostProcessCommand>", "<PostProcessCommand>/no/such/program [[DocumentId]]");
+         configure("/bin/cp [[OutputFileName]] " + copyPath, "/no/such/program [[DocumentId]]");
          using (MainForm host = startHost())
             export(host, 0, 2);
          Assert.StartsWith("The post-process command /no/such/program 1 could not be run on the file " + outputPath + ".",
@@ -185,12 +186,12 @@ namespace ExportMetadata.Tests
       [InlineData("Export metadata<", "Export & metadata<", "The configuration file is not valid XML")]
       [InlineData("<TagStartCharacters>[[", "<TagStartCharacters>&#32;", "The tag start and end characters must not be empty or blank.")]
       [InlineData("<TemplatePath>", "<TemplatePath>/no/such/template.txt", "The template file /no/such/template.txt was not found.")]
-      public void ConfigurationFaultsShowTheirErrorAndLeaveTheMenuAlone(string shippedText, string newText, string message)
+      public void ConfigurationFaultsShowTheirErrorAndLeaveTheMenuAlone(string oldText, string newText, string message)
       {
-         if (shippedText == null)
+         if (oldText == null)
             File.Delete(configPath);
          else
-            configure(shippedText, newText);
+            configure(oldText, newText);
 
          using (MainForm host = startHost())
             Assert.Equal(new[] { "itemEmail" }, sendMenu(host).Cast<ToolStripItem>().Select(item => item.Name));
