@@ -26,6 +26,11 @@ namespace FileHold.DesktopApplication
       {
          XmlDocument store = new XmlDocument();
          store.Load(Url);
+         return FindElement(store, name, idAttribute, id);
+      }
+
+      public static XmlElement FindElement(XmlDocument store, string name, string idAttribute, object id)
+      {
          XmlElement element = (XmlElement)store.SelectSingleNode(string.Format("//{0}[@{1}='{2}']", name, idAttribute, id));
          if (element == null)
             throw new ArgumentException(string.Format("No {0} with {1} {2} in the store.", name, idAttribute, id));

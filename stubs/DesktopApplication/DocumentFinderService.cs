@@ -53,7 +53,7 @@ namespace FileHold.DesktopApplication.DocumentFinderService
       {
          XmlElement document = FindElement("Document", "MetadataVersionId", metadataVersionId);
          int schemaId = int.Parse(document.GetAttribute("SchemaId"));
-         XmlElement schema = (XmlElement)document.OwnerDocument.SelectSingleNode(string.Format("//Schema[@Id='{0}']", schemaId));
+         XmlElement schema = FindElement(document.OwnerDocument, "Schema", "Id", schemaId);
 
          List<Column> columns = new List<Column>();
          columns.Add(new Column { MetadataHeaderText = "Document name", Type = FieldTypes.Other, DisplayFormat = new DisplayFormat() });

@@ -61,7 +61,7 @@ namespace FileHold.DesktopApplication
          store.Load(Connection.StorePath);
          foreach (XmlElement document in store.SelectNodes("//Document"))
          {
-            XmlElement schema = (XmlElement)store.SelectSingleNode(string.Format("//Schema[@Id='{0}']", document.GetAttribute("SchemaId")));
+            XmlElement schema = StoreService.FindElement(store, "Schema", "Id", document.GetAttribute("SchemaId"));
             ListViewItem item = documentList.Items.Add(document.GetAttribute("Name"));
             item.SubItems.Add(schema.GetAttribute("Name"));
             item.Tag = int.Parse(document.GetAttribute("MetadataVersionId"));
