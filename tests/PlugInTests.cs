@@ -206,6 +206,7 @@ namespace ExportMetadata.Tests
          configure("<FileName>ExportMetadata.txt", "<FileName>folder.txt");
          using (MainForm host = startHost())
             export(host, 0, 2);
+         Directory.Delete(folderPath);
 
          Assert.StartsWith("The output file " + folderPath + " can't be written", boxTexts.Single());
       }
