@@ -209,7 +209,7 @@ namespace ExportMetadata
             }
          }
          else if (nodeName == "PlugInName")
-            DictFields.Add(nodeName, getStringFromNodeOrResource(nodeName, nodeList.Item(0).InnerText));
+            DictFields.Add(nodeName, getStringFromNodeOrResource(nodeName, nodeList.Count > 0 ? nodeList.Item(0).InnerText : ""));
          else
          {
             foreach (XmlNode node in nodeList)

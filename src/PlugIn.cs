@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using FileHold.Common;
 using System.IO;
@@ -47,7 +48,7 @@ namespace ExportMetadata
       {
          if (config.ConfigurationSuccessful)
          {
-            ToolStripItem menuItem = menuStrip.Items["itemExportMetadata"];
+            ToolStripItem menuItem = ((ToolStripMenuItem)menuStrip.Items["menuSend"]).DropDownItems["itemExportMetadata"];
             if (menuItem == null)
             {
                menuItem = new ToolStripMenuItem();
@@ -204,6 +205,8 @@ namespace ExportMetadata
          DataSet metadata = getMetadata(fullFilePath);
          string[] templateFile = File.ReadAllLines(config.DictFields["TemplatePath"]);
          string postProcessCommand = config.DictFields["PostProcessCommand"];
+         // The program and its arguments, split at the spaces outside quotes, so that a tag's value stays within its argument
+         string[] s = Regex.Matches(postProcessCommand, "(\"[^\"]*\"|[^\\s\"])+").Cast<Match>().Select(match => match.Value.Replace("\"", "")).ToArray();
 
          using (StreamWriter sw = File.CreateText(fullFilePath))
          {
@@ -234,8 +237,8 @@ namespace ExportMetadata
                foreach (DataColumn column in dataTable.Columns)
                {
                   string fullColumnName = startChar + column.ColumnName + endChar;
-                  if (postProcessCommand.Contains(fullColumnName))
-                     postProcessCommand = postProcessCommand.Replace(fullColumnName, dataTable.Rows[0][column.ColumnName].ToString().Replace("\"", ""));
+                  for (int i = 0; i < s.Length; ++i)
+                     s[i] = s[i].Replace(fullColumnName, dataTable.Rows[0][column.ColumnName].ToString());
                }
             }
          }
@@ -244,13 +247,11 @@ namespace ExportMetadata
          {
             try
             {
-               postProcessCommand = postProcessCommand.TrimStart();
-               char separator = postProcessCommand.StartsWith("\"") ? '\"' : ' ';
-               string[] s = postProcessCommand.Split(new char[] { separator }, StringSplitOptions.RemoveEmptyEntries);
-
                Process postProcessProcess = new Process();
                postProcessProcess.StartInfo.FileName = s.FirstOrDefault();
-               postProcessProcess.StartInfo.Arguments = string.Join(separator.ToString(), s.Skip(1));
+               // Each argument is quoted whole: backslashes before a quote or the end are doubled and quotes escaped
+               postProcessProcess.StartInfo.Arguments = string.Join(" ", s.Skip(1).Select(argument => "\"" + Regex.Replace(argument, @"(\\*)(?=""|\z)", "$1$1").Replace("\"", "\\\"") + "\""));
+               postProcessCommand = postProcessProcess.StartInfo.FileName + " " + postProcessProcess.StartInfo.Arguments;
 
                postProcessProcess.Start();
             }

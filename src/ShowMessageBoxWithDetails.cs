@@ -27,6 +27,7 @@ namespace ExportMetadata
       {
          ShowMessageBoxWithDetails ShowMessageBoxWithDetails = new ShowMessageBoxWithDetails(details, text, caption, buttons, icon);
          DialogResult result = ShowMessageBoxWithDetails.ShowDialog(owner);
+         ShowMessageBoxWithDetails.Dispose();
 
          if (result == DialogResult.OK)
          {
@@ -54,6 +55,7 @@ namespace ExportMetadata
          Graphics g = Graphics.FromHwnd(this.Handle);
          g.PageUnit = GraphicsUnit.Pixel;
          SizeF sf = g.MeasureString(text, labelMessage.Font, labelMessage.Width);
+         g.Dispose();
          int vertChange = (int)(sf.Height) + 1;
 
          if (vertChange > labelMessage.Height)
@@ -63,6 +65,7 @@ namespace ExportMetadata
          {
             buttonOK.Text = Resources.Yes;
             buttonCancel.Text = Resources.No;
+            buttonCancel.DialogResult = DialogResult.No;
          }
          else if (buttons == MessageBoxButtons.RetryCancel)
             buttonOK.Text = Resources.Retry;

@@ -75,7 +75,7 @@ namespace ExportMetadata.Tests
 
       private static ToolStripItemCollection sendMenu(MainForm host)
       {
-         return ((ToolStripMenuItem)host.CreateDocumentContextMenu().Items["menuSend"]).DropDownItems;
+         return ((ToolStripMenuItem)host.PrepareDocumentContextMenu().Items["menuSend"]).DropDownItems;
       }
 
       private void export(MainForm host, params int[] documents)
@@ -103,8 +103,10 @@ namespace ExportMetadata.Tests
       [Fact]
       public void HostShowsThePlugInItemInTheSendMenuBeforeEmail()
       {
+         configure("<PlugInName>Export metadata</PlugInName>", "<PlugInName></PlugInName>");
          using (MainForm host = startHost())
          {
+            sendMenu(host);
             ToolStripItemCollection items = sendMenu(host);
             Assert.Equal(new[] { "itemExportMetadata", "itemEmail" }, items.Cast<ToolStripItem>().Select(item => item.Name));
             Assert.Equal("Export metadata", items[0].Text);
@@ -164,9 +166,10 @@ namespace ExportMetadata.Tests
       [Fact]
       public void PostProcessCommandRunsOnTheOutputFileOrTellsWhyNot()
       {
-         string copyPath = Path.Combine(folder, "copy.txt");
+         string copyPath = Path.Combine(folder, "Invoice 1001.txt");
+         string copyCommand = "/bin/cp [[OutputFileName]] " + Path.Combine(folder, "[[DocumentName]].txt");
          File.Delete(copyPath);
-         configure("<PostProcessCommand>", "<PostProcessCommand>/bin/cp [[OutputFileName]] " + copyPath);
+         configure("<PostProcessCommand>", "<PostProcessCommand>" + copyCommand);
          using (MainForm host = startHost())
             export(host, 0, 2);
          for (int i = 0; i < 50 && !File.Exists(copyPath); ++i)
@@ -174,10 +177,10 @@ namespace ExportMetadata.Tests
          Assert.Equal(expectedExport(outputPath), File.ReadAllText(copyPath));
          File.Delete(copyPath);
 
-         configure("/bin/cp [[OutputFileName]] " + copyPath, "/no/such/program [[DocumentId]]");
+         configure(copyCommand, "/no/such/program [[DocumentId]]");
          using (MainForm host = startHost())
             export(host, 0, 2);
-         Assert.StartsWith("The post-process command /no/such/program 1 could not be run on the file " + outputPath + ".",
+         Assert.StartsWith("The post-process command /no/such/program \"1\" could not be run on the file " + outputPath + ".",
             boxTexts.Single());
       }
 
@@ -235,16 +238,22 @@ namespace ExportMetadata.Tests
             return answer(box);
          });
          answers.Enqueue(answer);
-         DialogResult[] results = new DialogResult[3];
+         answers.Enqueue(box =>
+         {
+            ((Button)find(box, "buttonCancel")).PerformClick();
+            return box.DialogResult;
+         });
+         DialogResult[] results = new DialogResult[4];
          run(() =>
          {
             results[0] = ShowMessageBoxWithDetails.Show(null, "the details", "the text", "the caption");
             results[1] = ShowMessageBoxWithDetails.Show(null, "the details", "the text", "the caption", MessageBoxButtons.RetryCancel, MessageBoxIcon.Warning);
             results[2] = ShowMessageBoxWithDetails.Show(null, "the details", "the text", "the caption", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+            results[3] = ShowMessageBoxWithDetails.Show(null, "the details", "the text", "the caption", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
          });
 
          Assert.Equal(new[] { "OK/Cancel", "True the details Hide details 0", "False the details Show details 0", "Retry/Cancel", "Yes/No" }, seen);
-         Assert.Equal(new[] { DialogResult.OK, DialogResult.Retry, DialogResult.Yes }, results);
+         Assert.Equal(new[] { DialogResult.OK, DialogResult.Retry, DialogResult.Yes, DialogResult.No }, results);
          Assert.Throws<ArgumentException>(() => ShowMessageBoxWithDetails.Show(null, "", "", "", MessageBoxButtons.OK, MessageBoxIcon.Error));
       }
    }

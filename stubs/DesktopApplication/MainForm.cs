@@ -25,6 +25,7 @@ namespace FileHold.DesktopApplication
    {
       private ListView documentList;
       private IDesktopApplicationPlugIn plugIn;
+      private ContextMenuStrip documentContextMenu;
 
       public static MainForm Instance { get; private set; }
 
@@ -79,27 +80,31 @@ namespace FileHold.DesktopApplication
          return new Selection { SnapshotSelection = new SelectionSnapshot[] { new SelectionSnapshot { MetadataVersionIdList = ids } } };
       }
 
-      public ContextMenuStrip CreateDocumentContextMenu()
+      // Builds the document context menu once, then hands the same strip to the plug-in each time it opens.
+      public ContextMenuStrip PrepareDocumentContextMenu()
       {
-         ContextMenuStrip menu = new ContextMenuStrip();
-         ToolStripMenuItem menuSend = new ToolStripMenuItem("Send");
-         menuSend.Name = "menuSend";
-         ToolStripMenuItem itemEmail = new ToolStripMenuItem("E-mail");
-         itemEmail.Name = "itemEmail";
-         menuSend.DropDownItems.Add(itemEmail);
-         menu.Items.Add(menuSend);
+         if (documentContextMenu == null)
+         {
+            documentContextMenu = new ContextMenuStrip();
+            ToolStripMenuItem menuSend = new ToolStripMenuItem("Send");
+            menuSend.Name = "menuSend";
+            ToolStripMenuItem itemEmail = new ToolStripMenuItem("E-mail");
+            itemEmail.Name = "itemEmail";
+            menuSend.DropDownItems.Add(itemEmail);
+            documentContextMenu.Items.Add(menuSend);
+         }
 
          List<ToolStripItem> visible = new List<ToolStripItem>();
-         plugIn.DocumentContextMenu(menu, visible, CreateSelection().SnapshotSelection[0].MetadataVersionIdList);
+         plugIn.DocumentContextMenu(documentContextMenu, visible, CreateSelection().SnapshotSelection[0].MetadataVersionIdList);
          foreach (ToolStripItem item in visible)
             item.Visible = true;
-         return menu;
+         return documentContextMenu;
       }
 
       private void documentList_MouseUp(object sender, MouseEventArgs e)
       {
          if (e.Button == MouseButtons.Right)
-            CreateDocumentContextMenu().Show(documentList, e.Location);
+            PrepareDocumentContextMenu().Show(documentList, e.Location);
       }
    }
 }
