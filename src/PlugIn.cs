@@ -206,7 +206,7 @@ namespace ExportMetadata
          string[] templateFile = File.ReadAllLines(config.DictFields["TemplatePath"]);
          string postProcessCommand = config.DictFields["PostProcessCommand"];
          // The program and its arguments, split at the spaces outside quotes, so that a tag's value stays within its argument
-         string[] s = Regex.Matches(postProcessCommand, "(\"[^\"]*\"|[^\\s\"])+").Cast<Match>().Select(match => match.Value.Replace("\"", "")).ToArray();
+         string[] commandParts = Regex.Matches(postProcessCommand, "(\"[^\"]*\"|[^\\s\"])+").Cast<Match>().Select(match => match.Value.Replace("\"", "")).ToArray();
 
          using (StreamWriter sw = File.CreateText(fullFilePath))
          {
@@ -237,8 +237,8 @@ namespace ExportMetadata
                foreach (DataColumn column in dataTable.Columns)
                {
                   string fullColumnName = startChar + column.ColumnName + endChar;
-                  for (int i = 0; i < s.Length; ++i)
-                     s[i] = s[i].Replace(fullColumnName, dataTable.Rows[0][column.ColumnName].ToString());
+                  for (int i = 0; i < commandParts.Length; ++i)
+                     commandParts[i] = commandParts[i].Replace(fullColumnName, dataTable.Rows[0][column.ColumnName].ToString());
                }
             }
          }
@@ -248,9 +248,9 @@ namespace ExportMetadata
             try
             {
                Process postProcessProcess = new Process();
-               postProcessProcess.StartInfo.FileName = s.FirstOrDefault();
+               postProcessProcess.StartInfo.FileName = commandParts.FirstOrDefault();
                // Each argument is quoted whole: backslashes before a quote or the end are doubled and quotes escaped
-               postProcessProcess.StartInfo.Arguments = string.Join(" ", s.Skip(1).Select(argument => "\"" + Regex.Replace(argument, @"(\\*)(?=""|\z)", "$1$1").Replace("\"", "\\\"") + "\""));
+               postProcessProcess.StartInfo.Arguments = string.Join(" ", commandParts.Skip(1).Select(argument => "\"" + Regex.Replace(argument, @"(\\*)(?=""|\z)", "$1$1").Replace("\"", "\\\"") + "\""));
                postProcessCommand = postProcessProcess.StartInfo.FileName + " " + postProcessProcess.StartInfo.Arguments;
 
                postProcessProcess.Start();
