@@ -25,9 +25,9 @@ namespace ExportMetadata
 
       public static DialogResult Show(IWin32Window owner, string details, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
       {
-         ShowMessageBoxWithDetails ShowMessageBoxWithDetails = new ShowMessageBoxWithDetails(details, text, caption, buttons, icon);
-         DialogResult result = ShowMessageBoxWithDetails.ShowDialog(owner);
-         ShowMessageBoxWithDetails.Dispose();
+         ShowMessageBoxWithDetails messageBox = new ShowMessageBoxWithDetails(details, text, caption, buttons, icon);
+         DialogResult result = messageBox.ShowDialog(owner);
+         messageBox.Dispose();
 
          if (result == DialogResult.OK)
          {
