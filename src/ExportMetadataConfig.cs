@@ -183,15 +183,14 @@ namespace ExportMetadata
          if(AppendDateAndTime)
             preFile.Append(DateTime.Now.ToString(DictFields["DateTimeFormatForFileName"]));
 
-         preFile.Append(!String.IsNullOrEmpty(extension) ? extension : "");
+         preFile.Append(extension);
 
          return preFile.ToString();
       }
 
       public string PrepareFullFilePath(string filename, string filePath)
       {
-         StringBuilder file = new StringBuilder(PrepareFilename(filename, AppendDateAndTime));
-         return Path.Combine(filePath, file.ToString());
+         return Path.Combine(filePath, PrepareFilename(filename, AppendDateAndTime));
       }
 
       private void getElementsFromNode(string nodeName, XmlNodeList nodeList)
