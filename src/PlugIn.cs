@@ -215,7 +215,7 @@ namespace ExportMetadata
             string noMatchField;
 
             if (!config.DictFields.TryGetValue("NoMatchingField", out noMatchField))
-               noMatchField = ":no matching field.";
+               noMatchField = Resources.NoMatchingField;
 
             foreach (DataTable dataTable in metadata.Tables)
             {
