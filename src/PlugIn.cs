@@ -48,7 +48,8 @@ namespace ExportMetadata
       {
          if (config.ConfigurationSuccessful)
          {
-            ToolStripItem menuItem = ((ToolStripMenuItem)menuStrip.Items["menuSend"]).DropDownItems["itemExportMetadata"];
+            ToolStripMenuItem menuSend = (ToolStripMenuItem)menuStrip.Items["menuSend"];
+            ToolStripItem menuItem = menuSend.DropDownItems["itemExportMetadata"];
             if (menuItem == null)
             {
                menuItem = new ToolStripMenuItem();
@@ -57,7 +58,6 @@ namespace ExportMetadata
                menuItem.Click += new EventHandler(itemExportMetadata_Click);
                menuItem.Visible = true;
 
-               ToolStripMenuItem menuSend = (ToolStripMenuItem)menuStrip.Items["menuSend"];
                ToolStripItem[] items = new ToolStripItem[menuSend.DropDownItems.Count + 1];
                int c = 0;
                foreach (ToolStripItem tmpItem in menuSend.DropDownItems)
